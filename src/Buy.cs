@@ -239,7 +239,7 @@ public class Buy : MonoBehaviour {
 				if (mi != null) {
 					iCurVer = mi.ConfVer;
 				}
-				if (iCurVer < si.Conf1Ver) {
+				if (iCurVer < si.Conf2Ver) {
 					bDownLoad = true;
 					yield return StartCoroutine(DownLoadFile(si.Hard2File, si.Url, 8, 9));
 				}

@@ -24,6 +24,8 @@ public class StorePool : MonoBehaviour
 	
 	public void OnOKClick()
 	{
+		// The failed load's tip ends here; the retry counts its own.
+		Conf.Instance.DelTip();
 		StartCoroutine ( Init(m_iType));
 	}
 	
