@@ -10,6 +10,7 @@ public class BuyTests
     // Opens the buy dialog of a slot of a category once the slot has loaded.
     private static void Open(TestGame g, int iType, int iSlot)
     {
+        g.Until(() => GameObject.Find(TestGame.R + "/LoadStore(Clone)") == null);
         g.Tap("/Panel/Type" + iType);
         g.Until(() => GameObject.Find(TestGame.R + "/LoadStore(Clone)") == null && g.Get<StoreGlidePanel>("/Panel/StoreGlide").m_Items[iSlot].InitSucess);
         g.Tap("/Panel/StoreGlide/Item" + iSlot);

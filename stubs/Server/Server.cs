@@ -33,24 +33,27 @@ public static class Server
         {
             while (listener.IsListening)
             {
-                HttpListenerContext context = null;
+                HttpListenerContext context;
                 try
                 {
                     context = listener.GetContext();
-                    byte[] body = Answer(context.Request, strData, strUrl);
-                    context.Response.StatusCode = body == null ? 404 : 200;
-                    context.Response.OutputStream.Write(body ?? new byte[0]);
-                }
-                catch (Exception e) when (context != null)
-                {
-                    Console.Error.WriteLine(e.Message);
-                    context.Response.StatusCode = 500;
                 }
                 catch (Exception)
                 {
                     return;
                 }
-                context.Response.Close();
+                try
+                {
+                    byte[] body = Answer(context.Request, strData, strUrl);
+                    context.Response.StatusCode = body == null ? 404 : 200;
+                    context.Response.OutputStream.Write(body ?? new byte[0]);
+                    context.Response.Close();
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine(e.Message);
+                    context.Response.Abort();
+                }
             }
         });
         thread.IsBackground = true;
