@@ -26,17 +26,17 @@ public class Prop
     }
 }
 
-// 101: the ads in the game removed
+// item 101
 public class PropAdGameDel : Prop
 {
 }
 
-// 102: all ads removed
+// item 102
 public class PropAdAllDel : Prop
 {
 }
 
-// 103: one more star
+// item 103
 public class PropStarAdd1 : Prop
 {
 }

@@ -39,9 +39,10 @@ public sealed class TestGame : IDisposable
     {
         m_strData = m_strSandbox + "/ServerData";
         m_strCaches = m_strSandbox + "/Library/Caches/";
-        foreach (string strFile in Directory.GetFiles(m_strRepo + "/stubs/Server/data", "*", SearchOption.AllDirectories))
+        string strSample = m_strRepo + "/stubs/Server/data";
+        foreach (string strFile in Directory.GetFiles(strSample, "*", SearchOption.AllDirectories))
         {
-            string strCopy = m_strData + strFile.Substring(m_strRepo.Length + 18);
+            string strCopy = m_strData + strFile.Substring(strSample.Length);
             Directory.CreateDirectory(Path.GetDirectoryName(strCopy));
             File.Copy(strFile, strCopy);
         }
