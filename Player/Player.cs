@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class Player
 {
-    private const string m_strHelp = "commands: tap <path> | drag <dx> <dy> <path> | escape | native <method> <message> <object> | wait <seconds> | show | quit";
+    private const string m_strHelp = "commands: tap <path> | drag <dx> <dy> <path> | escape | wait <seconds> | show | quit";
 
     private static float m_fWait = 0f;
 
@@ -60,9 +60,6 @@ public static class Player
                     break;
                 case "escape":
                     Host.PressKey(KeyCode.Escape);
-                    break;
-                case "native":
-                    Host.UnitySendMessage(args[2], args[0], args[1]);
                     break;
                 case "wait":
                     m_fWait = Time.time + float.Parse(words[1], CultureInfo.InvariantCulture);

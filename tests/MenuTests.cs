@@ -55,11 +55,11 @@ public class MenuTests
     {
         using (TestGame g = new TestGame())
         {
-            Player.Run("native EarnLePoint 5 UI Root (3D)");
+            Host.UnitySendMessage("UI Root (3D)", "EarnLePoint", "5");
             g.Frames(1);
             Assert.Equal(5, Conf.Instance.m_cdGlobal.GetLePoint());
             g.Restart("Menu");
-            Player.Run("native EarnLePoint 20 UI Root (3D)");
+            Host.UnitySendMessage("UI Root (3D)", "EarnLePoint", "20");
             g.Frames(1);
             Assert.Contains("LePoint: label \"25\"", g.Show);
         }
