@@ -225,7 +225,7 @@ public class ConfAndroid
         try
         {
             FileStream stream = new FileStream(strFilename, FileMode.Create);
-            stream.Write(null, 0, 0);
+            stream.Write(new byte[0], 0, 0);
             stream.Close();
         }
         catch

@@ -143,6 +143,11 @@ public class MusicDraggableItem : MonoBehaviour {
                 yield return 0;
             }
 
+            // A newer Init for another song has taken this entry over while this one loaded.
+            if (iIndex != m_iIndex) {
+                yield break;
+            }
+
             // On a load error the coroutine ends without calling SetMenu or SetMenuMain, so the
             // entry keeps its old layout and neither the title nor the time is shown again.
             if (!string.IsNullOrEmpty(nameResources.error)) {
@@ -237,10 +242,11 @@ public class MusicDraggableItem : MonoBehaviour {
                 iHard = 0;
             }
             // On the panel's first fill only, the saved difficulty is restored when this song
-            // matches the pool's saved ID. After that, the lowest existing difficulty is used.
+            // matches the pool's saved ID and still has it. Otherwise the lowest existing
+            // difficulty is used.
             if (mp.m_bInit) {
                 mp.m_bInit = false;
-                if (conf.ID == Conf.Instance.m_MusicConfPool.ID) {
+                if (conf.ID == Conf.Instance.m_MusicConfPool.ID && conf.Get(Conf.Instance.m_MusicConfPool.Hard) != null) {
                     iHard = Conf.Instance.m_MusicConfPool.Hard;
                 }
             }
@@ -257,6 +263,8 @@ public class MusicDraggableItem : MonoBehaviour {
             }
 
             if (!string.IsNullOrEmpty(logoResources.error)) {
+                // The panel shows no song, so the next call for this one fills it again.
+                mp.m_iLastMusicID = -2;
                 yield break;
             }
 

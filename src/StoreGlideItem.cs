@@ -40,6 +40,8 @@ public class StoreGlideItem : MonoBehaviour {
 		((UILabel)Unitil.FindChildTransformComponent<UILabel>(this.gameObject, "LePoint")).enabled = false;
 		
 		if (m_goStoreMenuDownLoad != null) {
+			// The earlier download runs on this slot, so it is stopped with its downloader.
+			StopAllCoroutines();
 			DestroyObject(m_goStoreMenuDownLoad);
 		}
 		Index = iIndex;

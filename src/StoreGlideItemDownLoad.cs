@@ -71,6 +71,7 @@ public class StoreGlideItemDownLoad : MonoBehaviour
         {
             ulInfo.text = "歌曲下载安装失败.";
             usProgressBar.gameObject.SetActiveRecursively(false);
+            www.Dispose();
             yield break;
         }
         // Frees the texture the slot showed before, so paging through the shop does not pile up
@@ -94,6 +95,7 @@ public class StoreGlideItemDownLoad : MonoBehaviour
             {
                 ulInfo.text = "歌曲下载安装失败.";
                 usProgressBar.gameObject.SetActiveRecursively(false);
+                www.Dispose();
                 yield break;
             }
             www.Dispose();
@@ -117,6 +119,7 @@ public class StoreGlideItemDownLoad : MonoBehaviour
         {
             ulInfo.text = "歌曲下载安装失败.";
             usProgressBar.gameObject.SetActiveRecursively(false);
+            www.Dispose();
             yield break;
         }
         if (utLogo.material.mainTexture)
@@ -137,6 +140,7 @@ public class StoreGlideItemDownLoad : MonoBehaviour
             {
                 ulInfo.text = "歌曲下载安装失败.";
                 usProgressBar.gameObject.SetActiveRecursively(false);
+                www.Dispose();
                 yield break;
             }
             www.Dispose();

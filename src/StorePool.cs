@@ -62,8 +62,8 @@ public class StorePool : MonoBehaviour
 		m_goCancel.SetActiveRecursively(false);
 
 		
-		// AddTip is balanced by DelTip only on success. When the request fails it waits for the
-		// retry.
+		// AddTip is balanced by DelTip on success, or by OnOKClick when a failed request is
+		// retried.
 		Conf.Instance.AddTip ();
 
 		yield return null;
@@ -84,8 +84,7 @@ public class StorePool : MonoBehaviour
 		bool bSuccess = false;
 		if (String.IsNullOrEmpty(www.error))
 		{
-			InitXML(www.text);
-			bSuccess = true;
+			bSuccess = InitXML(www.text);
 		} 
 			
 		if (bSuccess) 
@@ -115,9 +114,9 @@ public class StorePool : MonoBehaviour
 
 	/// <summary>
 	/// Rebuilds the entry list from XML. Each Table element becomes one entry, and child text is
-	/// assigned according to the most recent element name.
+	/// assigned according to the most recent element name. False when the XML can't be read.
 	/// </summary>
-	public void InitXML(string strXML)
+	public bool InitXML(string strXML)
 	{
 		m_arMusics.Clear ();
 
@@ -227,7 +226,9 @@ public class StorePool : MonoBehaviour
 		} 
 		catch
 		{
+			return false;
 		}
+		return true;
 	}
 
 	public int Count()

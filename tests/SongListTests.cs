@@ -93,6 +93,14 @@ public class SongListTests
             g.Restart("Menu");
             g.UntilShows("PanelCount/Seg: label \"120\"");
             Assert.Contains("PanelLogo/Logo: texture M1002Logo.mbx", g.Show);
+
+            // A saved difficulty that the song lacks gives way to its lowest one.
+            Conf.Instance.m_MusicConfPool.Hard = 2;
+            g.Restart("Menu");
+            g.UntilShows("PanelCount/Seg: label \"60\"");
+            g.Tap("/PanelMusic/Item2");
+            g.Until(() => Host.LoadedScene == "Game");
+            Assert.Equal(0, Conf.Instance.m_MusicConfPool.Hard);
         }
     }
 

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,23 @@ public class StoreTests
             Assert.Contains("Item2/LePoint: label \"60\"", g.Show);
             Assert.Contains("Page2: label \"1\"", g.Show);
             Assert.DoesNotContain("Item3", g.Show);
+        }
+    }
+
+    [Fact]
+    public void PagingStopsTheSlotsEarlierDownload()
+    {
+        using (TestGame g = new TestGame())
+        {
+            g.Install(1007);
+            g.Restart("Store");
+            g.UntilShows("Page2: label \"2\"");
+            g.Tap("/Panel/Right");
+            Stopwatch watch = Stopwatch.StartNew();
+            g.Until(() => watch.ElapsedMilliseconds > 1000);
+            Assert.Contains("Item0/Name: texture M1007Name.mbx", g.Show);
+            Assert.Contains("Item0/Logo: texture M1007Logo.mbx", g.Show);
+            Assert.Equal(6, g.Get<StoreGlideItem>("/Panel/StoreGlide/Item0").Index);
         }
     }
 

@@ -142,6 +142,10 @@ namespace UnityEngine
             }
             return co;
         }
+        public void StopAllCoroutines()
+        {
+            Host.m_Coroutines.ForEach(co => co.m_bDone |= co.m_Owner == this);
+        }
         public void Invoke(string strMethod, float fDelay)
         {
             Host.m_Invokes.Add(new Host.Invoke { m_Owner = this, m_strMethod = strMethod, m_fTime = Time.time + fDelay });
