@@ -68,7 +68,7 @@ public class Buy : MonoBehaviour {
     		m_ulInfo.text = "确定要购买吗?";
         } else if (si.PriceType >= 101 && si.PriceType <= 200) {
 			if (si.Install == true) {
-				m_ulInfo.text = string.Format("你已经购买过此道具.", si.Price);
+				m_ulInfo.text = "你已经购买过此道具.";
 				m_goOK.SetActiveRecursively(false);
 			} else {
 				m_ulInfo.text = string.Format("您有{0:d}乐币,购买此道具需要花费{1:d}乐币,确定要购买吗?", Conf.Instance.m_cdGlobal.GetLePoint(), si.Price);
@@ -361,12 +361,12 @@ public class Buy : MonoBehaviour {
 	
 	IEnumerator DownLoadFile(string strFile, string strUrl, int iPos, float fStep) {
 		yield return 0;
-		m_usProgressBar.sliderValue = (float)iPos / 9.0f;
+		m_usProgressBar.sliderValue = iPos / 9.0f;
 		yield return 0;
 		
 		m_www = NGUITools.OpenURL(strUrl + strFile);
 		while ((m_www != null) && (m_www.isDone == false)) {
-			m_usProgressBar.sliderValue = (float)iPos / 9.0f + m_www.progress / fStep;
+			m_usProgressBar.sliderValue = iPos / 9.0f + m_www.progress / fStep;
 			yield return 0;
 		}
 		if ((m_www == null) || (!string.IsNullOrEmpty(m_www.error))) {

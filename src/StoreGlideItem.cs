@@ -28,16 +28,16 @@ public class StoreGlideItem : MonoBehaviour {
 	
 	public void Refurbish(int iIndex) {
 		gameObject.SetActiveRecursively(true);
-		((UITexture)Unitil.FindChildTransformComponent<UITexture>(this.gameObject, "Logo")).enabled = false;
-		((UITexture)Unitil.FindChildTransformComponent<UITexture>(this.gameObject, "Name")).enabled = false;
-		((UISprite)Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (Hard0)")).enabled = false;
-		((UISprite)Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (Hard1)")).enabled = false;
-		((UISprite)Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (Hard2)")).enabled = false;
-		((UISprite)Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (Install)")).enabled = false;
-		((UISprite)Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (LePoint)")).enabled = false;
-		((UISprite)Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (New)")).enabled = false;
-		((UILabel)Unitil.FindChildTransformComponent<UILabel>(this.gameObject, "Info")).enabled = false;
-		((UILabel)Unitil.FindChildTransformComponent<UILabel>(this.gameObject, "LePoint")).enabled = false;
+		Unitil.FindChildTransformComponent<UITexture>(this.gameObject, "Logo").enabled = false;
+		Unitil.FindChildTransformComponent<UITexture>(this.gameObject, "Name").enabled = false;
+		Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (Hard0)").enabled = false;
+		Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (Hard1)").enabled = false;
+		Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (Hard2)").enabled = false;
+		Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (Install)").enabled = false;
+		Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (LePoint)").enabled = false;
+		Unitil.FindChildTransformComponent<UISprite>(this.gameObject, "Sprite (New)").enabled = false;
+		Unitil.FindChildTransformComponent<UILabel>(this.gameObject, "Info").enabled = false;
+		Unitil.FindChildTransformComponent<UILabel>(this.gameObject, "LePoint").enabled = false;
 		
 		if (m_goStoreMenuDownLoad != null) {
 			// The earlier download runs on this slot, so it is stopped with its downloader.

@@ -117,7 +117,7 @@ public class StoreGlidePanel : MonoBehaviour {
     public void OnItem0Click()
 	{
 
-		StoreGlideItem m = m_Items[0].GetComponent<StoreGlideItem> ();
+		StoreGlideItem m = m_Items[0];
 
 		if (!m.InitSucess)
 		{
@@ -131,7 +131,7 @@ public class StoreGlidePanel : MonoBehaviour {
 
 	public void OnItem1Click()
 	{		
-		StoreGlideItem m = m_Items[1].GetComponent<StoreGlideItem> ();
+		StoreGlideItem m = m_Items[1];
 		if (!m.InitSucess)
 		{
 			return;
@@ -143,7 +143,7 @@ public class StoreGlidePanel : MonoBehaviour {
 	public void OnItem2Click()
 	{
 		
-		StoreGlideItem m = m_Items[2].GetComponent<StoreGlideItem> ();
+		StoreGlideItem m = m_Items[2];
 		if (!m.InitSucess)
 		{
 			return;
@@ -154,7 +154,7 @@ public class StoreGlidePanel : MonoBehaviour {
 
 	public void OnItem3Click()
 	{		
-		StoreGlideItem m = m_Items[3].GetComponent<StoreGlideItem> ();
+		StoreGlideItem m = m_Items[3];
 		if (!m.InitSucess)
 		{
 			return;
@@ -165,7 +165,7 @@ public class StoreGlidePanel : MonoBehaviour {
 
 	public void OnItem4Click()
 	{
-		StoreGlideItem m = m_Items[4].GetComponent<StoreGlideItem> ();
+		StoreGlideItem m = m_Items[4];
 		if (!m.InitSucess)
 		{
 			return;
@@ -176,7 +176,7 @@ public class StoreGlidePanel : MonoBehaviour {
 
 	public void OnItem5Click()
 	{
-		StoreGlideItem m = m_Items[5].GetComponent<StoreGlideItem> ();
+		StoreGlideItem m = m_Items[5];
 		if (!m.InitSucess)
 		{
 			return;
@@ -193,7 +193,7 @@ public class StoreGlidePanel : MonoBehaviour {
 		m_iPos = 0;
 		for (int i=0;i<m_Items.Length;i++)
 		{
-			StoreGlideItem m = m_Items[i].GetComponent<StoreGlideItem> ();
+			StoreGlideItem m = m_Items[i];
 			m.Refurbish(i + m_iPos);
 		}
 		
@@ -232,7 +232,7 @@ public class StoreGlidePanel : MonoBehaviour {
 		
 		for (int i=0;i<m_Items.Length;i++)
 		{
-			StoreGlideItem m = m_Items[i].GetComponent<StoreGlideItem> ();
+			StoreGlideItem m = m_Items[i];
 			m.Refurbish(i + m_iPos);
 		}
 		
@@ -257,7 +257,7 @@ public class StoreGlidePanel : MonoBehaviour {
 		
 		for (int i=0;i<m_Items.Length;i++)
 		{
-			StoreGlideItem m = m_Items[i].GetComponent<StoreGlideItem> ();
+			StoreGlideItem m = m_Items[i];
 			m.Refurbish(i + m_iPos);
 		}
 
