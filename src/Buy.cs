@@ -145,7 +145,7 @@ public class Buy : MonoBehaviour {
 		m_bDownError = false;
 		StoreItem si = m_StorePool.Get(m_iIndex);
 		// 安装封面Logo文件
-		if (IsFileExit(si.LogoFile) == false) {
+		if (IsFileExist(si.LogoFile) == false) {
 			bDownLoad = true;
 			yield return StartCoroutine (DownLoadFile(si.LogoFile, si.Url, 0, 9));
 		}
@@ -157,7 +157,7 @@ public class Buy : MonoBehaviour {
 			yield break;
 		}
 		// 安装名称Name文件
-		if (IsFileExit(si.NameFile) == false) {
+		if (IsFileExist(si.NameFile) == false) {
 			bDownLoad = true;
 			yield return StartCoroutine(DownLoadFile(si.NameFile, si.Url, 1, 9));
 		}
@@ -169,7 +169,7 @@ public class Buy : MonoBehaviour {
             yield break;
         }
 		// 安装歌曲文件
-		if (IsFileExit(si.MusicFile) == false) {
+		if (IsFileExist(si.MusicFile) == false) {
 			bDownLoad = true;
 			yield return StartCoroutine(DownLoadFile(si.MusicFile, si.Url, 2, 3));
 		}
@@ -182,7 +182,7 @@ public class Buy : MonoBehaviour {
 		}
 		if (si.Hard0File.Length > 0) {
 			// 安装题库0
-			if (IsFileExit(si.Hard0File) == false) {
+			if (IsFileExist(si.Hard0File) == false) {
 				bDownLoad = true;
 				yield return StartCoroutine(DownLoadFile(si.Hard0File, si.Url, 5, 9));
 			} else {
@@ -206,7 +206,7 @@ public class Buy : MonoBehaviour {
 		}
 		if (si.Hard1File.Length > 0) {
 			// 安装题库1
-			if (IsFileExit(si.Hard1File) == false) {
+			if (IsFileExist(si.Hard1File) == false) {
 				bDownLoad = true;
 				yield return StartCoroutine(DownLoadFile(si.Hard1File, si.Url, 7, 9));
 			} else {
@@ -230,7 +230,7 @@ public class Buy : MonoBehaviour {
 		}
 		if (si.Hard2File.Length > 0) {
 			// 安装题库2
-			if (IsFileExit(si.Hard2File) == false) {
+			if (IsFileExist(si.Hard2File) == false) {
 				bDownLoad = true;
 				yield return StartCoroutine(DownLoadFile(si.Hard2File, si.Url, 8, 9));
 			} else {
@@ -386,7 +386,7 @@ public class Buy : MonoBehaviour {
 	}
 	
 	// 检查是否已经存在文某文件
-	bool IsFileExit(string strFile) {
+	bool IsFileExist(string strFile) {
 		string strName = Unitil.GetFileName(strFile);
 		string strExt = Unitil.GetFileExt(strFile);
 		if (strExt.CompareTo("png") == 0) {

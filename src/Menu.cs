@@ -75,7 +75,7 @@ public class Menu : MonoBehaviour {
 	public void OnBackClick()
 	{
 		MusicDraggablePanel lMusicDraggablePanel = Unitil.FindComponent<MusicDraggablePanel>("/UI Root (3D)/PanelMusic");
-		lMusicDraggablePanel.StopMuisc();
+		lMusicDraggablePanel.StopMusic();
 		lMusicDraggablePanel.enabled = false;
 		Load.LoadScence(Scence.Title);
 	}

@@ -184,7 +184,7 @@ public class MusicDraggableItem : MonoBehaviour {
         if (mp.m_iLastMusicID == iLastMusicID) yield break;
         mp.m_iLastMusicID = iLastMusicID;
 
-        mp.StopMuisc();
+        mp.StopMusic();
 
         // The delayed slide-in from an earlier selection is cancelled first, so it cannot move
         // difficulty buttons that are about to be rebuilt.

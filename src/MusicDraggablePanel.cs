@@ -99,7 +99,7 @@ public class MusicDraggablePanel : MonoBehaviour
         NGUITools.PlaySound(www.audioClip);
     }
 
-    public void StopMuisc()
+    public void StopMusic()
     {
         if (Application.platform == RuntimePlatform.Android)
         {

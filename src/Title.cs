@@ -109,19 +109,19 @@ public class Title : MonoBehaviour
 	
 	public void OnMenuStartClickFinished ()
 	{
-        StopMuisc();
+        StopMusic();
         Load.LoadScence(Scence.Menu);
 	}
 	
 	public void OnMenuHelpClickFinished()
 	{
-        StopMuisc();
+        StopMusic();
         Load.LoadScence(Scence.Help);
 	}
 	
 	public void OnMenuExitClickFinished()
 	{
-        StopMuisc();
+        StopMusic();
         Load.LoadScence(Scence.Store);
 	}
 
@@ -165,7 +165,7 @@ public class Title : MonoBehaviour
         }
     }
     
-    public void StopMuisc()
+    public void StopMusic()
     {
         if (Application.platform == RuntimePlatform.Android)
         {
