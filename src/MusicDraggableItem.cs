@@ -9,7 +9,7 @@ public class MusicDraggableItem : MonoBehaviour {
     private int m_iIndex = -1;
     private int m_iHard = 0;
 
-    UILabel m_utTime;
+    UILabel m_ulTime;
     UITexture m_utName;
     bool m_bLastNameResources = true;
 
@@ -20,12 +20,12 @@ public class MusicDraggableItem : MonoBehaviour {
     /// </summary>
     static UITexture m_utLogo;
     static Color m_ColorSong = new Color(0x24 / 255.0f, 0x34 / 255.0f, 0xff / 255.0f, 1.0f);
-    static UILabel m_utChoiseTime;
-    static UILabel m_utChoiseSeg;
-    static UILabel m_utChoiseScore;
-    static UILabel m_utChoiseHit;
-    static UILabel m_utChoiseMaxHit;
-    static UILabel m_utChoiseMis;
+    static UILabel m_ulChoiseTime;
+    static UILabel m_ulChoiseSeg;
+    static UILabel m_ulChoiseScore;
+    static UILabel m_ulChoiseHit;
+    static UILabel m_ulChoiseMaxHit;
+    static UILabel m_ulChoiseMis;
     static UISlicedSprite m_usChoiseBomb;
     static UISprite m_usChoiseBombForbit;
     static UISlicedSprite m_usChoiseRank;
@@ -45,17 +45,17 @@ public class MusicDraggableItem : MonoBehaviour {
     static TweenPosition m_tp3;
 
     void Awake() {
-        m_utTime = Unitil.FindChildTransformComponent<UILabel>(gameObject, "Time");
+        m_ulTime = Unitil.FindChildTransformComponent<UILabel>(gameObject, "Time");
         m_utName = Unitil.FindChildTransformComponent<UITexture>(gameObject, "Name");
 
         if (m_utLogo == null) {
             m_utLogo = Unitil.FindComponent<UITexture>("/UI Root (3D)/PanelSong/PanelLogo/Logo");
-            m_utChoiseTime = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Time");
-            m_utChoiseSeg = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Seg");
-            m_utChoiseScore = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Score");
-            m_utChoiseHit = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Hit");
-            m_utChoiseMaxHit = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/MaxHit");
-            m_utChoiseMis = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Mis");
+            m_ulChoiseTime = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Time");
+            m_ulChoiseSeg = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Seg");
+            m_ulChoiseScore = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Score");
+            m_ulChoiseHit = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Hit");
+            m_ulChoiseMaxHit = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/MaxHit");
+            m_ulChoiseMis = Unitil.FindComponent<UILabel>("/UI Root (3D)/PanelSong/PanelCount/Mis");
             m_usChoiseBomb = Unitil.FindComponent<UISlicedSprite>("/UI Root (3D)/PanelSong/Bomb/Background");
             m_usChoiseBombForbit = Unitil.FindComponent<UISprite>("/UI Root (3D)/PanelSong/Bomb/Sprite (Forbit)");
             m_usChoiseRank = Unitil.FindComponent<UISlicedSprite>("/UI Root (3D)/PanelSong/Rank/Background");
@@ -87,7 +87,7 @@ public class MusicDraggableItem : MonoBehaviour {
     public void Set(int iIndex, bool bMain)
     {
         m_iIndex = iIndex;
-        if (m_utTime == null || m_utName == null) return;
+        if (m_ulTime == null || m_utName == null) return;
         StartCoroutine(Init(m_iIndex, bMain));
     }
 
@@ -123,11 +123,11 @@ public class MusicDraggableItem : MonoBehaviour {
     /// </summary>
     public IEnumerator Init(int iIndex, bool bMain) {
         m_utName.enabled = false;
-        m_utTime.enabled = false;
+        m_ulTime.enabled = false;
 
         MusicConf conf = Conf.Instance.m_MusicConfPool.Get(iIndex);
         if (conf == null) {
-            m_utTime.text = string.Empty;
+            m_ulTime.text = string.Empty;
             // A texture loaded from file belongs to this entry and is destroyed before being
             // replaced. The "Wait" texture comes from Resources and is never destroyed here, which
             // is what m_bLastNameResources tracks.
@@ -137,7 +137,7 @@ public class MusicDraggableItem : MonoBehaviour {
             Unitil.ReTexturePer(m_utName, (Texture2D)Resources.Load("Wait"), m_ColorDefault, 0.7f, 0.7f);
             m_bLastNameResources = true;
         } else {
-            m_utTime.text = conf.TimeFormat;
+            m_ulTime.text = conf.TimeFormat;
             WWW nameResources = NGUITools.OpenURL("file://" + Conf.Instance.m_ConfAndroid.Path + conf.Name + ".mbx");
             while (!nameResources.isDone) {
                 yield return 0;
@@ -191,12 +191,12 @@ public class MusicDraggableItem : MonoBehaviour {
         CancelInvoke("SetHardMove");
 
         m_utLogo.enabled = false;
-        m_utChoiseTime.enabled = false;
-        m_utChoiseSeg.enabled = false;
-        m_utChoiseScore.enabled = false;
-        m_utChoiseHit.enabled = false;
-        m_utChoiseMaxHit.enabled = false;
-        m_utChoiseMis.enabled = false;
+        m_ulChoiseTime.enabled = false;
+        m_ulChoiseSeg.enabled = false;
+        m_ulChoiseScore.enabled = false;
+        m_ulChoiseHit.enabled = false;
+        m_ulChoiseMaxHit.enabled = false;
+        m_ulChoiseMis.enabled = false;
         m_usChoiseBomb.enabled = false;
         m_usChoiseBombForbit.enabled = false;
         m_usChoiseRank.enabled = false;
@@ -282,19 +282,19 @@ public class MusicDraggableItem : MonoBehaviour {
             // switched back on.
             yield return 0;
 
-            m_utChoiseTime.text = conf.TimeFormat;
-            m_utChoiseSeg.text = item.SegCount.ToString();
-            m_utChoiseScore.text = item.Score.ToString();
-            m_utChoiseHit.text = item.Hit.ToString();
-            m_utChoiseMaxHit.text = item.MaxHit.ToString();
-            m_utChoiseMis.text = item.Mis.ToString();
+            m_ulChoiseTime.text = conf.TimeFormat;
+            m_ulChoiseSeg.text = item.SegCount.ToString();
+            m_ulChoiseScore.text = item.Score.ToString();
+            m_ulChoiseHit.text = item.Hit.ToString();
+            m_ulChoiseMaxHit.text = item.MaxHit.ToString();
+            m_ulChoiseMis.text = item.Mis.ToString();
             m_utLogo.enabled = true;
-            m_utChoiseTime.enabled = true;
-            m_utChoiseSeg.enabled = true;
-            m_utChoiseScore.enabled = true;
-            m_utChoiseHit.enabled = true;
-            m_utChoiseMaxHit.enabled = true;
-            m_utChoiseMis.enabled = true;
+            m_ulChoiseTime.enabled = true;
+            m_ulChoiseSeg.enabled = true;
+            m_ulChoiseScore.enabled = true;
+            m_ulChoiseHit.enabled = true;
+            m_ulChoiseMaxHit.enabled = true;
+            m_ulChoiseMis.enabled = true;
             m_usChoiseBomb.enabled = true;
             m_usChoiseRank.enabled = true;
             m_usChoiseBombForbit.enabled = !item.UseBomb;
@@ -376,13 +376,13 @@ public class MusicDraggableItem : MonoBehaviour {
     }
 
     public void SetMenu() {
-        m_utTime.enabled = true;
+        m_ulTime.enabled = true;
         m_utName.MakePixelPerfectPer(0.8f, 0.8f);
         Unitil.SetXY(m_utName.gameObject, -120, 0);
     }
 
     public bool SetMenuMain() {
-        m_utTime.enabled = false;
+        m_ulTime.enabled = false;
         m_utName.MakePixelPerfectPer(1.0f, 1.0f);
         Unitil.SetXY(m_utName.gameObject, -100, 10);
         
@@ -414,11 +414,11 @@ public class MusicDraggableItem : MonoBehaviour {
         }
 
         m_iHard = 0;
-        m_utChoiseSeg.text = item.SegCount.ToString();
-        m_utChoiseScore.text = item.Score.ToString();
-        m_utChoiseHit.text = item.Hit.ToString();
-        m_utChoiseMaxHit.text = item.MaxHit.ToString();
-        m_utChoiseMis.text = item.Mis.ToString();
+        m_ulChoiseSeg.text = item.SegCount.ToString();
+        m_ulChoiseScore.text = item.Score.ToString();
+        m_ulChoiseHit.text = item.Hit.ToString();
+        m_ulChoiseMaxHit.text = item.MaxHit.ToString();
+        m_ulChoiseMis.text = item.Mis.ToString();
         m_usChoiseBombForbit.enabled = !item.UseBomb;
 
         string strGPYFile = Conf.Instance.m_ConfAndroid.GPYPath + "Game" + conf.ID;
@@ -456,11 +456,11 @@ public class MusicDraggableItem : MonoBehaviour {
         }
 
         m_iHard = 1;
-        m_utChoiseSeg.text = item.SegCount.ToString();
-        m_utChoiseScore.text = item.Score.ToString();
-        m_utChoiseHit.text = item.Hit.ToString();
-        m_utChoiseMaxHit.text = item.MaxHit.ToString();
-        m_utChoiseMis.text = item.Mis.ToString();
+        m_ulChoiseSeg.text = item.SegCount.ToString();
+        m_ulChoiseScore.text = item.Score.ToString();
+        m_ulChoiseHit.text = item.Hit.ToString();
+        m_ulChoiseMaxHit.text = item.MaxHit.ToString();
+        m_ulChoiseMis.text = item.Mis.ToString();
         m_usChoiseBombForbit.enabled = !item.UseBomb;
 
         string strGPYFile = Conf.Instance.m_ConfAndroid.GPYPath + "Game" + conf.ID;
@@ -498,11 +498,11 @@ public class MusicDraggableItem : MonoBehaviour {
         }
 
         m_iHard = 2;
-        m_utChoiseSeg.text = item.SegCount.ToString();
-        m_utChoiseScore.text = item.Score.ToString();
-        m_utChoiseHit.text = item.Hit.ToString();
-        m_utChoiseMaxHit.text = item.MaxHit.ToString();
-        m_utChoiseMis.text = item.Mis.ToString();
+        m_ulChoiseSeg.text = item.SegCount.ToString();
+        m_ulChoiseScore.text = item.Score.ToString();
+        m_ulChoiseHit.text = item.Hit.ToString();
+        m_ulChoiseMaxHit.text = item.MaxHit.ToString();
+        m_ulChoiseMis.text = item.Mis.ToString();
         m_usChoiseBombForbit.enabled = !item.UseBomb;
 
         string strGPYFile = Conf.Instance.m_ConfAndroid.GPYPath + "Game" + conf.ID;

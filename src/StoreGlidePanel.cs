@@ -18,8 +18,8 @@ public class StoreGlidePanel : MonoBehaviour {
 	static private Color m_ColorNormal = new Color (1.0f, 1.0f, 1.0f, 1.0f);
 
 	private StorePool m_StorePool;
-	private UILabel m_stPage1;
-	private UILabel m_stPage2;
+	private UILabel m_ulPage1;
+	private UILabel m_ulPage2;
 	private GameObject m_goLeft;
 	private GameObject m_goRight;
 	
@@ -28,8 +28,8 @@ public class StoreGlidePanel : MonoBehaviour {
 	void Start ()
 	{
 		m_StorePool = Unitil.FindComponent<StorePool> ("/UI Root (3D)");
-		m_stPage1 = Unitil.FindComponent<UILabel> ("/UI Root (3D)/Panel/Page1");
-		m_stPage2 = Unitil.FindComponent<UILabel> ("/UI Root (3D)/Panel/Page2");		
+		m_ulPage1 = Unitil.FindComponent<UILabel> ("/UI Root (3D)/Panel/Page1");
+		m_ulPage2 = Unitil.FindComponent<UILabel> ("/UI Root (3D)/Panel/Page2");		
 		m_goLeft = GameObject.Find ("/UI Root (3D)/Panel/Left");
 		m_goRight = GameObject.Find ("/UI Root (3D)/Panel/Right");
 
@@ -38,8 +38,8 @@ public class StoreGlidePanel : MonoBehaviour {
 
 	public void OnType1Click()
 	{
-		m_stPage1.text = "0";
-		m_stPage2.text = "0";
+		m_ulPage1.text = "0";
+		m_ulPage2.text = "0";
 		
 		for (int i=0;i<m_Items.Length;i++)
 		{
@@ -59,8 +59,8 @@ public class StoreGlidePanel : MonoBehaviour {
 
 	public void OnType2Click()
 	{
-		m_stPage1.text = "0";
-		m_stPage2.text = "0";
+		m_ulPage1.text = "0";
+		m_ulPage2.text = "0";
 		
 		for (int i=0;i<m_Items.Length;i++)
 		{
@@ -78,8 +78,8 @@ public class StoreGlidePanel : MonoBehaviour {
 
 	public void OnType3Click()
 	{
-		m_stPage1.text = "0";
-		m_stPage2.text = "0";
+		m_ulPage1.text = "0";
+		m_ulPage2.text = "0";
 		
 		for (int i=0;i<m_Items.Length;i++)
 		{
@@ -97,8 +97,8 @@ public class StoreGlidePanel : MonoBehaviour {
 
     public void OnType4Click()
     {
-        m_stPage1.text = "0";
-        m_stPage2.text = "0";
+        m_ulPage1.text = "0";
+        m_ulPage2.text = "0";
 
         for (int i = 0; i < m_Items.Length; i++)
         {
@@ -268,8 +268,8 @@ public class StoreGlidePanel : MonoBehaviour {
 	{
 		if (m_StorePool.Count() == 0)
 		{
-			m_stPage1.text = "0";
-			m_stPage2.text = "0";
+			m_ulPage1.text = "0";
+			m_ulPage2.text = "0";
 			m_goLeft.SetActiveRecursively(false);
 			m_goRight.SetActiveRecursively(false);
 			return;
@@ -287,8 +287,8 @@ public class StoreGlidePanel : MonoBehaviour {
 
 		int iPage2 = iDiv + iAdd;
 
-		m_stPage1.text = iPage1.ToString();
-		m_stPage2.text = iPage2.ToString();
+		m_ulPage1.text = iPage1.ToString();
+		m_ulPage2.text = iPage2.ToString();
 
 		bool bLeft = true;
 		bool bRight = true;
