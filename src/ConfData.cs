@@ -223,12 +223,12 @@ public class ConfData
 		{
          	byte[] bytIn = Encoding.UTF8.GetBytes(strXML);
 
-            SymmetricAlgorithm des = new RC2CryptoServiceProvider();
-            MemoryStream stream2 = new MemoryStream();
-            CryptoStream stream3 = new CryptoStream(stream2, des.CreateEncryptor(m_bytKey, m_bytIV), CryptoStreamMode.Write);
-            stream3.Write(bytIn, 0, bytIn.Length);
-            stream3.FlushFinalBlock();
-            return stream2.ToArray();
+            SymmetricAlgorithm rc2 = new RC2CryptoServiceProvider();
+            MemoryStream stream = new MemoryStream();
+            CryptoStream cryptoStream = new CryptoStream(stream, rc2.CreateEncryptor(m_bytKey, m_bytIV), CryptoStreamMode.Write);
+            cryptoStream.Write(bytIn, 0, bytIn.Length);
+            cryptoStream.FlushFinalBlock();
+            return stream.ToArray();
 		}
         catch
         {
@@ -243,11 +243,11 @@ public class ConfData
         }
         try
         {
-            SymmetricAlgorithm des = new RC2CryptoServiceProvider();
+            SymmetricAlgorithm rc2 = new RC2CryptoServiceProvider();
             MemoryStream stream = new MemoryStream();
-            CryptoStream stream2 = new CryptoStream(stream, des.CreateDecryptor(m_bytKey, m_bytIV), CryptoStreamMode.Write);
-            stream2.Write(buffer, 0, buffer.Length);
-            stream2.FlushFinalBlock();
+            CryptoStream cryptoStream = new CryptoStream(stream, rc2.CreateDecryptor(m_bytKey, m_bytIV), CryptoStreamMode.Write);
+            cryptoStream.Write(buffer, 0, buffer.Length);
+            cryptoStream.FlushFinalBlock();
 
             return Encoding.UTF8.GetString(stream.ToArray());
         }

@@ -14,9 +14,9 @@ public class Load : MonoBehaviour {
 		
 		if(m_Scence == Scence.Game || m_Scence == Scence.GameReplaySelf || m_Scence == Scence.GameReplayOther)
 		{
-			GameObject lSpriteLogo = GameObject.Find("/UI Root (3D)/PanelLoad/UI");
-			// Game and both replay modes lift the UI by 120 to make room for the song logo.
-			Unitil.SetY(lSpriteLogo,-120);
+			GameObject lUI = GameObject.Find("/UI Root (3D)/PanelLoad/UI");
+			// Game and both replay modes set the UI's y to -120 to make room for the song logo.
+			Unitil.SetY(lUI,-120);
 			
 			MusicConf lMusicConf = Conf.Instance.m_MusicConfPool.GetMusicConf(Conf.Instance.m_MusicConfPool.ID);
 			if(lMusicConf != null)

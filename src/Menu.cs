@@ -88,9 +88,9 @@ public class Menu : MonoBehaviour {
 	/// <summary>
 	/// Called with a string amount; int.Parse throws on text that is not a whole number.
 	/// </summary>
-	public void EarnLePoint(string iLePoint)
+	public void EarnLePoint(string strLePoint)
 	{
-		Conf.Instance.m_cdGlobal.AddLePoint(int.Parse(iLePoint));
+		Conf.Instance.m_cdGlobal.AddLePoint(int.Parse(strLePoint));
 		SetLePoint();
 		
 		UILabel lLePoint = GameObject.Find("/UI Root (3D)/PanelTopLeft/LePoint").GetComponent<UILabel>();
@@ -117,7 +117,7 @@ public class Menu : MonoBehaviour {
 				strXML = strXML.Replace("&lt;","<");
 				strXML = strXML.Replace("&gt;",">");
 				
-				string strStatus = string.Empty;
+				string strNodeName = string.Empty;
 				
 				XmlTextReader reader = new XmlTextReader(new StringReader(strXML));
 				// No resolver, so the parser fetches no external entities or DTDs.
@@ -126,11 +126,11 @@ public class Menu : MonoBehaviour {
 				{
 					if(reader.NodeType == XmlNodeType.Element)
 					{
-						strStatus = reader.Name;
+						strNodeName = reader.Name;
 					}
 					else if(reader.NodeType == XmlNodeType.Text)
 					{
-						if((strStatus.CompareTo("boolean")==0)&&(reader.Value == "true"))
+						if((strNodeName.CompareTo("boolean")==0)&&(reader.Value == "true"))
 						{
 							return true;
 						}

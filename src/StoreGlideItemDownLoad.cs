@@ -11,11 +11,11 @@ public class StoreGlideItemDownLoad : MonoBehaviour
 {
     public IEnumerator Refurbish(StoreGlideItem sm,int iIndex)
     {
-        StorePool StorePool = Unitil.FindComponent<StorePool>("/UI Root (3D)");
+        StorePool pool = Unitil.FindComponent<StorePool>("/UI Root (3D)");
         
         // Get returns null for an index outside the pool, which is the case for slots past the
         // last entry on the final page.
-        StoreItem si = StorePool.Get(iIndex);
+        StoreItem si = pool.Get(iIndex);
         if (si == null) 
         { 
             sm.GetStoreFaild(); 
@@ -204,18 +204,15 @@ public class StoreGlideItemDownLoad : MonoBehaviour
     private void GetFile(string strFile, string strUrl, ref string strDownLoadFile, ref bool bLocal)
     {
         string strName = Unitil.GetFileName(strFile);
-        string strlExt = Unitil.GetFileExt(strFile).ToLower();
-        if (strlExt.CompareTo("png") == 0)
+        string strExt = Unitil.GetFileExt(strFile).ToLower();
+        if (strExt.CompareTo("png") == 0)
         {
-            strlExt = "mbx";
+            strExt = "mbx";
         }
 
-        bool bHave = false; 
-        string strPath = Conf.Instance.m_ConfAndroid.Path + strName + "." + strlExt;
+        string strPath = Conf.Instance.m_ConfAndroid.Path + strName + "." + strExt;
 
-        if (File.Exists(strPath)) bHave = true;
-
-        if (bHave)
+        if (File.Exists(strPath))
         {
             strDownLoadFile = "file://" + strPath;
             bLocal = true;

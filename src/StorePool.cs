@@ -132,7 +132,7 @@ public class StorePool : MonoBehaviour
 			 	strXML = strXML.Replace("&gt;",">");
 
  				StoreItem ps = null;
-				string strPoint = string.Empty;
+				string strNodeName = string.Empty;
 
 				XmlTextReader xmlReader = new XmlTextReader (new StringReader(strXML));
 				// With no resolver, the reader does not fetch any external entity or DTD.
@@ -141,17 +141,17 @@ public class StorePool : MonoBehaviour
                 {
 					if (xmlReader.NodeType == XmlNodeType.Element)
 					{
-						strPoint = xmlReader.Name;
+						strNodeName = xmlReader.Name;
 											
-						if (strPoint.CompareTo("Table")==0)
+						if (strNodeName.CompareTo("Table")==0)
 						{
 							ps = new StoreItem();
 						}
 					} else if (xmlReader.NodeType == XmlNodeType.EndElement)
 					{
-						strPoint = xmlReader.Name;
+						strNodeName = xmlReader.Name;
 
-						if (strPoint.CompareTo("Table")==0)
+						if (strNodeName.CompareTo("Table")==0)
 						{
 							ps.InitInstall ();
 							ps.InitNew();
@@ -160,63 +160,63 @@ public class StorePool : MonoBehaviour
 						}
 					} else if (xmlReader.NodeType == XmlNodeType.Text)
                     {
-						if (strPoint.CompareTo("ID")==0)
+						if (strNodeName.CompareTo("ID")==0)
 						{
 							ps.ID = Parse.str2int(xmlReader.Value);
 						}
-						else if (strPoint.CompareTo("Price")==0)
+						else if (strNodeName.CompareTo("Price")==0)
 						{
 							ps.Price = Parse.str2int(xmlReader.Value);
 						}
-						else if (strPoint.CompareTo("Conf0Ver")==0)
+						else if (strNodeName.CompareTo("Conf0Ver")==0)
 						{
 							ps.Conf0Ver = Parse.str2int(xmlReader.Value);
 						}
-						else if (strPoint.CompareTo("Conf1Ver")==0)
+						else if (strNodeName.CompareTo("Conf1Ver")==0)
 						{
 							ps.Conf1Ver = Parse.str2int(xmlReader.Value);
 						}
-						else if (strPoint.CompareTo("Conf2Ver")==0)
+						else if (strNodeName.CompareTo("Conf2Ver")==0)
 						{
 							ps.Conf2Ver = Parse.str2int(xmlReader.Value);
 						}
-						else if (strPoint.CompareTo("LogoFile")==0)
+						else if (strNodeName.CompareTo("LogoFile")==0)
 						{
 							ps.LogoFile = xmlReader.Value;
 						}
-						else if (strPoint.CompareTo("NameFile")==0)
+						else if (strNodeName.CompareTo("NameFile")==0)
 						{
 							ps.NameFile = xmlReader.Value;
 						}
-						else if (strPoint.CompareTo("MusicFile")==0)
+						else if (strNodeName.CompareTo("MusicFile")==0)
 						{
 							ps.MusicFile = xmlReader.Value;
 						}
-                        else if (strPoint.CompareTo("Hard0File") == 0)
+                        else if (strNodeName.CompareTo("Hard0File") == 0)
                         {
                             ps.Hard0File = xmlReader.Value;
                         }
-                        else if (strPoint.CompareTo("Hard1File") == 0)
+                        else if (strNodeName.CompareTo("Hard1File") == 0)
                         {
                             ps.Hard1File = xmlReader.Value;
                         }
-                        else if (strPoint.CompareTo("Hard2File") == 0)
+                        else if (strNodeName.CompareTo("Hard2File") == 0)
                         {
                             ps.Hard2File = xmlReader.Value;
                         }
-                        else if (strPoint.CompareTo("New") == 0)
+                        else if (strNodeName.CompareTo("New") == 0)
 						{
 							ps.New = Parse.str2Bool(xmlReader.Value);
 						}  
-						else if (strPoint.CompareTo("PriceType") == 0)
+						else if (strNodeName.CompareTo("PriceType") == 0)
 						{
 							ps.PriceType = Parse.str2int(xmlReader.Value);
 						}
-						else if (strPoint.CompareTo("Url") == 0)
+						else if (strNodeName.CompareTo("Url") == 0)
 						{
 							ps.Url = xmlReader.Value;
 						}
-						else if (strPoint.CompareTo("GameVer") == 0)
+						else if (strNodeName.CompareTo("GameVer") == 0)
                         {
                             ps.GameVer = Parse.str2int(xmlReader.Value);
                         }

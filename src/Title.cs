@@ -36,9 +36,9 @@ public class Title : MonoBehaviour
     /// Takes the points as a string so it can arrive by SendMessage; a non-numeric value makes
     /// int.Parse throw and nothing is credited.
     /// </summary>
-    public void EarnLePoint(string iLePoint)
+    public void EarnLePoint(string strLePoint)
     {
-        Conf.Instance.m_cdGlobal.AddLePoint(int.Parse(iLePoint));
+        Conf.Instance.m_cdGlobal.AddLePoint(int.Parse(strLePoint));
     }
 
     public void OnMenuStartClick()
@@ -67,8 +67,8 @@ public class Title : MonoBehaviour
 
         // The panel is released before the tween, so the menu no longer reacts while the choice
         // sprites slide out.
-        TitleDraggablePanel m_TitleDraggablePanel = Unitil.FindComponent<TitleDraggablePanel>("/UI Root (3D)/PanelMenu");
-        m_TitleDraggablePanel.Uninit();
+        TitleDraggablePanel panel = Unitil.FindComponent<TitleDraggablePanel>("/UI Root (3D)/PanelMenu");
+        panel.Uninit();
         GameObject goL = GameObject.Find("/UI Root (3D)/PanelChoise/ChoiseL");
         GameObject goR = GameObject.Find("/UI Root (3D)/PanelChoise/Sprite (ChoiseR)");
         TweenPosition tpL = TweenPosition.Begin(goL, 0.5f, new Vector3(-110f, -155f, 0f));
@@ -81,8 +81,8 @@ public class Title : MonoBehaviour
 
     public void OnMenuHelpClick()
     {
-        TitleDraggablePanel m_TitleDraggablePanel = Unitil.FindComponent<TitleDraggablePanel>("/UI Root (3D)/PanelMenu");
-        m_TitleDraggablePanel.Uninit();
+        TitleDraggablePanel panel = Unitil.FindComponent<TitleDraggablePanel>("/UI Root (3D)/PanelMenu");
+        panel.Uninit();
 
         NGUITools.PlaySound(m_alButton);
         GameObject goL = GameObject.Find("/UI Root (3D)/PanelChoise/ChoiseL");
@@ -95,8 +95,8 @@ public class Title : MonoBehaviour
 	
 	public void OnMenuExitClick()
 	{
-        TitleDraggablePanel m_TitleDraggablePanel = Unitil.FindComponent<TitleDraggablePanel>("/UI Root (3D)/PanelMenu");
-        m_TitleDraggablePanel.Uninit();
+        TitleDraggablePanel panel = Unitil.FindComponent<TitleDraggablePanel>("/UI Root (3D)/PanelMenu");
+        panel.Uninit();
 
         NGUITools.PlaySound(m_alButton);
         GameObject goL = GameObject.Find("/UI Root (3D)/PanelChoise/ChoiseL");
